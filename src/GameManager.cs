@@ -391,6 +391,7 @@ public class GameManager : MonoBehaviour
 			if (win)
 			{
 				StartCoroutine (Add3 ());
+				StartCoroutine (ratelevelthree ());
 			}
 		} else if (Level == 4)
 		{
@@ -505,13 +506,14 @@ public class GameManager : MonoBehaviour
 
 		}
 	
-		// For example, 125.4 s gives minutes 2 and seconds 5.4, shown as "02:05". The leading "0"
-		// is hard-coded, not padding.
+		// For example, 125.4 s gives minutes 2 and seconds 5.4, shown as "02:05"; the whole seconds
+		// are taken down, so 299.6 s shows "04:59", never ":60". The leading "0" is hard-coded, not
+		// padding.
 		float minutes = Mathf.Floor (timer / 60);
 
 		float seconds = timer % 60;
 
-		timeLeft.text = "0" + minutes + ":" + Mathf.RoundToInt (seconds).ToString ("D2");
+		timeLeft.text = "0" + minutes + ":" + Mathf.FloorToInt (seconds).ToString ("D2");
 	
 		// Setting the timer back to 1 makes this check false on the next frame. The half-speed
 		// timeScale also makes the 2 s wait in timeroverwait take about 4 real seconds.

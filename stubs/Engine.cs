@@ -363,6 +363,11 @@ namespace UnityEngine
 			return (float)System.Math.Floor (value);
 		}
 
+		public static int FloorToInt (float value)
+		{
+			return (int)System.Math.Floor (value);
+		}
+
 		public static int RoundToInt (float value)
 		{
 			return (int)System.Math.Round (value);
