@@ -52,7 +52,7 @@ namespace UnityEngine
 			}
 			foreach (Coroutine coroutine in Coroutines.ToArray ())
 			{
-				if (coroutine.Ready () && Coroutines.Contains (coroutine))
+				if (coroutine.Ready ())
 				{
 					coroutine.Step ();
 				}
