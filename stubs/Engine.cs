@@ -48,7 +48,10 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour behaviour in Running ())
 			{
-				Call (behaviour, "Update");
+				if (behaviour.started)
+				{
+					Call (behaviour, "Update");
+				}
 			}
 			foreach (Coroutine coroutine in Coroutines.ToArray ())
 			{
@@ -103,7 +106,7 @@ namespace UnityEngine
 		static void Call (MonoBehaviour behaviour, string method)
 		{
 			MethodInfo found = behaviour.GetType ().GetMethod (method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
-			if (found != null && (method == "Start" || behaviour.started))
+			if (found != null)
 			{
 				found.Invoke (behaviour, null);
 			}
