@@ -437,7 +437,8 @@ public class GameManager : MonoBehaviour
 			}
 		}
 
-		if (!win && damage)
+		// The lose screen goes up in the first pass, so damageWait starts only once.
+		if (!win && damage && !youLoose.activeSelf)
 		{
 			infoBtn.SetActive (false);
 			SprintBtn.SetActive (false);
@@ -515,11 +516,12 @@ public class GameManager : MonoBehaviour
 
 		timeLeft.text = "0" + minutes + ":" + Mathf.FloorToInt (seconds).ToString ("D2");
 	
-		// Setting the timer back to 1 makes this check false on the next frame. The half-speed
-		// timeScale also makes the 2 s wait in timeroverwait take about 4 real seconds.
+		// Setting the timer back to 1 and stopping it keeps this check false after the first pass.
+		// The half-speed timeScale also makes the 2 s wait in timeroverwait take about 4 real seconds.
 		if (!win && timer <= 0.5f)
 		{
 			timer = 1f;
+			stopTime = true;
 			print (Level + "is not win");
 			carloose = true;
 			timeUpImage.gameObject.SetActive (true);
