@@ -1027,12 +1027,12 @@ public class GameManager : MonoBehaviour
 		f_image.gameObject.SetActive (true);
 		f_image.enabled = true;
 
-		CanvasGroup Canvas = f_image.GetComponent<CanvasGroup> ();
-		Canvas.alpha = 0f;
+		CanvasGroup canvasGroup = f_image.GetComponent<CanvasGroup> ();
+		canvasGroup.alpha = 0f;
 
-		while (Canvas.alpha < 1)
+		while (canvasGroup.alpha < 1)
 		{
-			Canvas.alpha += Time.deltaTime * 4;
+			canvasGroup.alpha += Time.deltaTime * 4;
 			yield return new WaitForSeconds (0.01f);
 		}
 
@@ -1045,15 +1045,15 @@ public class GameManager : MonoBehaviour
 	IEnumerator ImageUnFade ()
 	{
 		yield return new WaitForSeconds (1f);
-		CanvasGroup Canvas = f_image.GetComponent<CanvasGroup> ();
-		Canvas.alpha = 1;
+		CanvasGroup canvasGroup = f_image.GetComponent<CanvasGroup> ();
+		canvasGroup.alpha = 1;
 
-		print (Canvas.alpha);
+		print (canvasGroup.alpha);
 
-		while (Canvas.alpha > 0)
+		while (canvasGroup.alpha > 0)
 		{
 
-			Canvas.alpha -= Time.deltaTime * 4;
+			canvasGroup.alpha -= Time.deltaTime * 4;
 			yield return new WaitForSeconds (0.01f);
 
 		}
