@@ -927,9 +927,9 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// ScorePoints mirrors the running total so that wait() can save it.
 	/// </summary>
-	public void UpdateScore (int scr)
+	public void UpdateScore (int points)
 	{
-		TotalScore = TotalScore + scr;
+		TotalScore = TotalScore + points;
 		ScorePoints = TotalScore;
 	}
 
