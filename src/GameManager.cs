@@ -833,7 +833,7 @@ public class GameManager : MonoBehaviour
 		yield return new WaitForSeconds (6f);
 		CutScenePannel.SetActive (false);
 		DialogueBox.SetActive (false);
-		UpdateScore (500);
+		UpdateScore (SuccessScore);
 		PlayerPrefs.SetInt ("TotalScore", ScorePoints);
 
 		winGameImage.gameObject.SetActive (true);
