@@ -329,7 +329,7 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator Add1 ()
+	IEnumerator Ad1 ()
 	{
 
 		Debug.Log ("add1");
@@ -337,7 +337,7 @@ public class GameManager : MonoBehaviour
 		ConsoliAds.Instance.ShowInterstitial (6);
 	}
 
-	IEnumerator Add2 ()
+	IEnumerator Ad2 ()
 	{
 
 		Debug.Log ("add2");
@@ -345,21 +345,21 @@ public class GameManager : MonoBehaviour
 		ConsoliAds.Instance.ShowInterstitial (7);
 	}
 
-	IEnumerator Add3 ()
+	IEnumerator Ad3 ()
 	{
 		Debug.Log ("add3");
 		yield return new WaitForSeconds (1.5f);
 		ConsoliAds.Instance.ShowInterstitial (8);
 	}
 
-	IEnumerator Add4 ()
+	IEnumerator Ad4 ()
 	{
 		Debug.Log ("add4");
 		yield return new WaitForSeconds (1.5f);
 		ConsoliAds.Instance.ShowInterstitial (9);
 	}
 
-	IEnumerator Add5 ()
+	IEnumerator Ad5 ()
 	{
 		Debug.Log ("add5");
 		yield return new WaitForSeconds (1.5f);
@@ -372,68 +372,68 @@ public class GameManager : MonoBehaviour
 		{
 		}
 
-		// Levels 6 to 10 reuse Add1 to Add5, so interstitial placements 6 to 10 repeat every five
+		// Levels 6 to 10 reuse Ad1 to Ad5, so interstitial placements 6 to 10 repeat every five
 		// levels.
 		if (Level == 1)
 		{
 			if (win)
 			{
-				StartCoroutine (Add1 ());
+				StartCoroutine (Ad1 ());
 			}
 		} else if (Level == 2)
 		{
 			if (win)
 			{
-				StartCoroutine (Add2 ());
+				StartCoroutine (Ad2 ());
 			}
 		} else if (Level == 3)
 		{
 			if (win)
 			{
-				StartCoroutine (Add3 ());
+				StartCoroutine (Ad3 ());
 				StartCoroutine (ratelevelthree ());
 			}
 		} else if (Level == 4)
 		{
 			if (win)
 			{
-				StartCoroutine (Add4 ());
+				StartCoroutine (Ad4 ());
 			}
 		} else if (Level == 5)
 		{
 			if (win)
 			{
-				StartCoroutine (Add5 ());
+				StartCoroutine (Ad5 ());
 			}
 		} else if (Level == 6)
 		{
 			if (win)
 			{
-				StartCoroutine (Add1 ());
+				StartCoroutine (Ad1 ());
 			}
 		} else if (Level == 7)
 		{
 			if (win)
 			{
-				StartCoroutine (Add2 ());
+				StartCoroutine (Ad2 ());
 			}
 		}else if (Level == 8)
 		{
 			if (win)
 			{
-				StartCoroutine (Add3 ());
+				StartCoroutine (Ad3 ());
 			}
 		}else if (Level == 9)
 		{
 			if (win)
 			{
-				StartCoroutine (Add4 ());
+				StartCoroutine (Ad4 ());
 			}
 		}else if (Level == 10)
 		{
 			if (win)
 			{
-				StartCoroutine (Add5 ());
+				StartCoroutine (Ad5 ());
 			}
 		}
 
