@@ -460,7 +460,7 @@ public class GameManager : MonoBehaviour
 			{
 				infoBtn.SetActive (false);
 				// Time left is the reward: 123.6 s remaining adds 124 to "score". This is the
-				// balance buyRobot spends, separate from "TotalScore", which wait() raises by 500
+				// balance buyRobot spends, separate from "TotalScore", which winWait() raises by 500
 				// per win.
 				PlayerPrefs.SetInt ("score", PlayerPrefs.GetInt ("score") + Mathf.RoundToInt (timer));
 				scoreText.text = Mathf.RoundToInt (timer).ToString ();
@@ -485,7 +485,7 @@ public class GameManager : MonoBehaviour
 				timerBackImage.SetActive (false);
 				rccCanvas.enabled = false;
 				map.SetActive (false);
-				StartCoroutine (wait ());
+				StartCoroutine (winWait ());
 				// Cleared in the same frame it was seen, after the level's ad coroutine above was
 				// started. This is what limits the win handling to a single pass.
 				win = false;
@@ -825,7 +825,7 @@ public class GameManager : MonoBehaviour
 		Time.timeScale = 1;
 	}
 
-	IEnumerator wait ()
+	IEnumerator winWait ()
 	{
 		win = false;
 		mapOff ();
@@ -925,7 +925,7 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// ScorePoints mirrors the running total so that wait() can save it.
+	/// ScorePoints mirrors the running total so that winWait() can save it.
 	/// </summary>
 	public void UpdateScore (int points)
 	{
