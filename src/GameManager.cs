@@ -1161,7 +1161,7 @@ public class GameManager : MonoBehaviour
 		robo2btn.SetActive (false);
 		// Same deferred Destroy as in robo1select: roboswitch later activates whatever child is
 		// then first.
-		Destroy (levels [Level - 1].transform.GetChild (0).transform.gameObject);
+		Destroy (levels [Level - 1].transform.GetChild (0).gameObject);
 		StartCoroutine (robo2co ());
 	}
 
@@ -1186,7 +1186,7 @@ public class GameManager : MonoBehaviour
 		Character.SetActive (true);
 		
 		AIrobo.GetComponent<NavMeshAgent> ().enabled = true;
-		levels [Level - 1].transform.GetChild (0).transform.gameObject.SetActive (true);
+		levels [Level - 1].transform.GetChild (0).gameObject.SetActive (true);
 		JoyStick.GetComponent<EasyJoystick> ().enable = true;
 		dummy.SetActive (true);
 	}
