@@ -682,7 +682,6 @@ public class GameManager : MonoBehaviour
 		ScoreBox.SetActive (true);
 		pauseButton.gameObject.SetActive (true);
 		timerBackImage.SetActive (true);
-		timerBackImage.SetActive (true);
 		info.gameObject.SetActive (false);
 		Time.timeScale = 1;
 
